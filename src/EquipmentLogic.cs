@@ -49,6 +49,7 @@ public class EquipmentLogic
         EquipInfo dropItemInfo = SingletonMonoBehaviour<ConfManager>.Instance.GenerateLevelDropItem(ifGamble);
 
         dropItemInfo.m_DropLevel = dropLevel;
+        m_LatestDroppedEquip = dropItemInfo;
         _DropItemSetupBuffs(dropItemInfo, dropLevel);
 
         EquipInfo targetItemInfo = _GetItemOfCertainBodyID(dropItemInfo.m_BodyID);

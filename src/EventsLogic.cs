@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
-using GlobalDefine;
+using static GlobalDefine;
 
 /// <summary>
 /// Holds every events-table row with its m_Power weight, plus a countdown that picks one row each

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
-using GlobalDefine;
+using static GlobalDefine;
 
 /// <summary>
 /// Formation slot: x, y, z give the local position, w marks it as taken (1) or free (0), and d is

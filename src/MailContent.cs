@@ -63,7 +63,7 @@ public class MailContent : MonoBehaviour
 					}
 					// Resource types not listed below get an empty sprite name.
 					string imgName = string.Empty;
-					if (keyValue.Key == (int)GlobalDefine.eResourceType.Stamina)
+					if (keyValue.Key == (int)GlobalDefine.eResourceType.Honor)
 					{
 						imgName = "rongyuxiongzhang";
 					}
@@ -71,11 +71,11 @@ public class MailContent : MonoBehaviour
 					{
 						imgName = "diamond";
 					}
-					else if (keyValue.Key == (int)GlobalDefine.eResourceType.RevivalValue)
+					else if (keyValue.Key == (int)GlobalDefine.eResourceType.Revial)
 					{
 						imgName = "renascence_icon";
 					}
-					else if (keyValue.Key == (int)GlobalDefine.eResourceType.Coin)
+					else if (keyValue.Key == (int)GlobalDefine.eResourceType.Gold)
 					{
 						imgName = "coin";
 					}
@@ -160,11 +160,11 @@ public class MailContent : MonoBehaviour
 					GamePlayUI.Instance.DiamondCountLabel.text =  string.Empty + SingletonMonoBehaviour<PlayerData>.Instance.m_Gems;
 					Calculator.UmengDoStatistics(GlobalDefine.UmengStatistics.UmengInMail, (int)mail["count"]);
 				}
-				else if (item == (int)GlobalDefine.eResourceType.RevivalValue)
+				else if (item == (int)GlobalDefine.eResourceType.Revial)
 				{
 					GamePlayUI.Instance.revialCountLabel.text = string.Empty +  SingletonMonoBehaviour<PlayerData>.Instance.revialValue;
 				}
-				else if (item == (int)GlobalDefine.eResourceType.Coin)
+				else if (item == (int)GlobalDefine.eResourceType.Gold)
 				{
 					GamePlayUI.Instance.coinsLabel.text = GameTools.FormatNum(SingletonMonoBehaviour<PlayerData>.Instance.ownCoins);
 					GamePlayUI.Instance.allCoinsLabel.text = GameTools.FormatNum(SingletonMonoBehaviour<PlayerData>.Instance.ownCoins);
@@ -175,7 +175,7 @@ public class MailContent : MonoBehaviour
 				}
 			}
 		}
-		if (null != GamePlayUI.Instance && null != GamePlayUI.Instance.mMailManager && null != GamePlayUI.Instance.mailBtn && GamePlayUI.Instance.mMailManager.mMailList.Count > 0)
+		if (null != GamePlayUI.Instance && null != GamePlayUI.Instance.mMailManager && null != GamePlayUI.Instance.mMailButtonGO && GamePlayUI.Instance.mMailManager.mMailList.Count > 0)
 		{
 			GamePlayUI.Instance.mMailButtonGO.SetActive(true);
 		}

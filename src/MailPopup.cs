@@ -20,7 +20,7 @@ public class MailPopup : MonoBehaviour
 	
 	public void OnBtnClose(GameObject go)
 	{
-		if (null != GamePlayUI.Instance && null != GamePlayUI.Instance.mMailManager && null != GamePlayUI.Instance.mailBtn && GamePlayUI.Instance.mMailManager.mMailList.Count > 0)
+		if (null != GamePlayUI.Instance && null != GamePlayUI.Instance.mMailManager && null != GamePlayUI.Instance.mMailButtonGO && GamePlayUI.Instance.mMailManager.mMailList.Count > 0)
 		{
 			GamePlayUI.Instance.mMailButtonGO.SetActive(true);
 		}

@@ -1,7 +1,6 @@
 using System.Collections;
 using LitJson;
 using UnityEngine;
-using pojoDefine;
 
 /// <summary>
 /// A carrier tweens in with a chest attached; tapping it drops the chest, which rolls a reward. If
