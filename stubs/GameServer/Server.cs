@@ -123,8 +123,11 @@ namespace GameServer
 			{
 				case "/pve/win/":
 					Add(a["resources"], "4", Num(q["cash"]));
-					a["level"] = Math.Max(Num(a["level"]), Num(q["level"]));
-					if (Num(q["wave"]) >= 0) a["wave"] = Num(q["wave"]);
+					// A win at wave 10 when the wave is already 10 is the boss's: the next level opens.
+					bool boss = Num(q["wave"]) == 10 && Num(a["wave"]) == 10;
+					a["level"] = Math.Max(Num(a["level"]), Num(q["level"]) + (boss ? 1 : 0));
+					if (boss) a["wave"] = 0;
+					else if (Num(q["wave"]) >= 0) a["wave"] = Num(q["wave"]);
 					return Reply(0, Hash("gold", Num(a["resources"]["4"])));
 				case "/pve/loost/":
 					return Reply(0, Hash("level", Num(a["level"])));
