@@ -115,11 +115,10 @@ public class SkillLogic
 			return false;
 		}
 		ulong cost = player.GetUnitorLevelUpCost(hero.m_TypeID, hero.m_Level, true, amount);
-		if (!player.SpendResource(GlobalDefine.eResourceType.Gold, cost))
-		{
-			return false;
-		}
+		// The level is raised before the gold is taken, so the rows that redraw on the gold change
+		// see the new level.
 		hero.m_Level += amount;
+		player.SpendResource(GlobalDefine.eResourceType.Gold, cost);
 		Calculator.DoStatistics(false, GlobalDefine.Statistics.TotalPlayerHighestLevel, (ulong)hero.m_Level);
 		SingletonMonoBehaviour<ServerManager>.Instance.Post("/upgrade/hero/", (data) => { callback(button); }, ServerManager.Hash("level", hero.m_Level, "cost", (long)cost));
 		return true;
