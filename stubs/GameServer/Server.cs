@@ -161,6 +161,7 @@ namespace GameServer
 					return Reply(0, null);
 				case "/pvp/result/":
 					bool win = (bool)q["win"];
+					a["last_pvp"] = q;
 					a["statistics"][6] = Num(a["statistics"][6]) + 1;
 					long honor = win ? Num(m_Seed["pvp_win_honor"]) : 0;
 					if (win) a["statistics"][5] = Num(a["statistics"][5]) + 1;
