@@ -25,7 +25,7 @@ namespace UnityEngine
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Object ob ? this == ob : (o == null && m_Destroyed); }
+		public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && m_Destroyed); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }
 
