@@ -19,10 +19,7 @@ public class MenuController : MonoBehaviour
 
 	void OnEnable()
 	{
-		if (null != PlayerData.Instance && null != PlayerData.Instance.mainHeroInfo)
-		{
-			CheckNewStuff();
-		}
+		CheckNewStuff();
 	}
 
 	public void CheckNewStuff()

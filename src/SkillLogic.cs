@@ -131,7 +131,7 @@ public class SkillLogic
 	public void OnTapScene(Vector3 pos)
 	{
 		MonsterUnitor monster = FightController.Instance.monster;
-		if (null == monster || null == FightController.Instance.mainHero)
+		if (null == monster)
 		{
 			return;
 		}
