@@ -49,7 +49,7 @@ public class GameTools
         byte[] byStr = System.Text.Encoding.UTF8.GetBytes(str);
         for (int i = 0; i < byStr.Length; i++)
         {
-            sb.Append(@"%" + Convert.ToString(byStr[i], 16));
+            sb.Append(@"%" + byStr[i].ToString("x2"));
         }
         return (sb.ToString());
     }
@@ -175,7 +175,7 @@ public class GameTools
     }
 	public static string Format2TimeStr(TimeSpan tspan)
 	{
-		return ftstr (tspan.Hours, ":")+ftstr (tspan.Minutes,":",(tspan.Hours<=0))+ftstr(tspan.Seconds,"",false);
+		return ftstr ((int)tspan.TotalHours, ":")+ftstr (tspan.Minutes,":",((int)tspan.TotalHours<=0))+ftstr(tspan.Seconds,"",false);
 	}
 	private static string ftstr(int d, string aft="", bool zf = true)
 	{
