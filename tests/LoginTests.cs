@@ -66,4 +66,19 @@ public class LoginTests
 			Assert.Equal("Welcome", Engine.loadedLevelName);
 		}
 	}
+
+	[Fact]
+	public void SecondLoginAnswersWithTheAccountAsItIsNow()
+	{
+		using (GameRun run = GameRun.InGame())
+		{
+			run.Click("Body0");
+			run.Click("Body0");
+			Engine.Run(1.5f);
+			Application.LoadLevel("Welcome");
+			Engine.Run(1);
+			Assert.Single(PlayerData.Instance.m_EquipmentLogic.m_EquipmentList);
+			Assert.Equal("Oak Sword", PlayerData.Instance.m_EquipmentLogic.m_BagEquipmentList[0].m_Name);
+		}
+	}
 }

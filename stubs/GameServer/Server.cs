@@ -109,7 +109,10 @@ namespace GameServer
 			if (account == null) return Reply(101, null, "no account for this udid");
 			string token = Guid.NewGuid().ToString("N");
 			m_Sessions[token] = account;
-			JsonData data = JsonMapper.ToObject(account.ToJson());
+			// ToJson() would answer with the text kept from an earlier login; a writer walks the account as it is now.
+			JsonWriter writer = new JsonWriter();
+			account.ToJson(writer);
+			JsonData data = JsonMapper.ToObject(writer.ToString());
 			data["token"] = token;
 			data["connect_id"] = (m_NextConnect++).ToString();
 			data["server_date_time"] = DateTime.Now.Ticks.ToString();
