@@ -84,7 +84,9 @@ public class EquipmentLogic
         else
         {
             ifInPool = false;
+            ResetSetBuffs(false);
             m_EquipmentList.Add(dropItemInfo);
+            ResetSetBuffs(true);
             _RequestServerEquipNewItem(dropItemInfo, dropLevel, dropItemInfo.m_BodyID, 0, SingletonMonoBehaviour<ConfManager>.Instance.m_LuckType);
 
             //the popup....

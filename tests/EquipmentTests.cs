@@ -84,6 +84,33 @@ public class EquipmentTests
 	}
 
 	[Fact]
+	public void DroppedItemWornStraightAwayAddsItsSetBonusAndTakingItOffRestoresTheBuffs()
+	{
+		using (GameRun run = GameRun.InGame())
+		{
+			System.Array types = System.Enum.GetValues(typeof(GlobalDefine.eBuffType));
+			int[] before = new int[types.Length];
+			EquipInfo drop = null;
+			for (int i = 0; i < 50 && drop == null; i++)
+			{
+				for (int t = 0; t < types.Length; t++) before[t] = Buff((GlobalDefine.eBuffType)types.GetValue(t));
+				int bodies = Logic.m_EquipmentList.Count;
+				Logic.DropEquip(false, 6);
+				if (Logic.m_EquipmentList.Count > bodies && Logic.GetEquipedSetItemNumbersNQuality(1) / 100 == 4) drop = Logic.m_LatestDroppedEquip;
+			}
+			int own = 0;
+			for (int i = 0; i <= drop.m_Quality; i++) if (drop.m_UpgradedBuffList[i].m_BuffType == GlobalDefine.eBuffType.AllDPSRate) own += drop.m_UpgradedBuffList[i].m_Value;
+			// The fourth set-1 piece brings the set's AllDPSRate bonus.
+			Assert.True(Buff(GlobalDefine.eBuffType.AllDPSRate) > before[6] + own);
+
+			run.Click("Body" + drop.m_BodyID);
+			run.Click("Body" + drop.m_BodyID);
+			Assert.DoesNotContain(drop, Logic.m_EquipmentList);
+			for (int t = 0; t < types.Length; t++) Assert.Equal(before[t], Buff((GlobalDefine.eBuffType)types.GetValue(t)));
+		}
+	}
+
+	[Fact]
 	public void SalvageValueAndDiamondCostFollowTheCardLevel()
 	{
 		using (GameRun run = GameRun.InGame())
