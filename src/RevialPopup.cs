@@ -29,22 +29,23 @@ public class RevialPopup : MonoBehaviour
 	{
 		PlayerData player = PlayerData.Instance;
 		ulong reward = (ulong)m_SkillInfo.effectValue0;
+		// The Rebirth skill gains its level while the hero still has the level and gold it needs.
+		if (null != OnRelive)
+		{
+			OnRelive();
+		}
+		player.mainHeroInfo.m_Level = 1;
 		player.SpendResource(GlobalDefine.eResourceType.Gold, player.ownCoins);
 		player.AddResource(GlobalDefine.eResourceType.Revial, reward, GlobalDefine.UmengStatistics.uNull);
 		player.currentLevelID = 1;
 		player.currentWaveIndex = 0;
 		player.canChallengeBoss = false;
 		player.challengedBoss = false;
-		player.mainHeroInfo.m_Level = 1;
 		player.reliveCount++;
 		Calculator.DoStatistics(false, GlobalDefine.Statistics.TotalPrestiges, 1);
 		SingletonMonoBehaviour<ServerManager>.Instance.Post("/player/relive/", null, ServerManager.Hash("revial", (long)reward), true);
 
 		EventDelegate.Execute(player.OnReLive);
-		if (null != OnRelive)
-		{
-			OnRelive();
-		}
 		GamePlayUI.Instance.ClosePopup(gameObject);
 	}
 }

@@ -74,6 +74,11 @@ public class HeroTests
 			Assert.Equal(10UL, PlayerData.Instance.revialValue);
 			Assert.NotNull(FightController.Instance.monster);
 			Assert.Equal(1, (int)run.Account["relive_count"]);
+			Assert.Equal("Lv.[00FF30]1[-]", GameRun.Text("SkillRow7/LvLabel"));
+			Assert.Equal(1, (int)run.Account["skills"][6]);
+			Assert.Equal("Lv.[00FF30]1[-]", GameRun.Text("HeroRow/LvLabel"));
+			Assert.Equal(GameTools.FormatNum(PlayerData.Instance.GetUnitorLevelUpCost(PlayerData.HERO_TYPE_ID, 1, true)), GameRun.Text("HeroRow/upcostLabel"));
+			Assert.Equal(GameTools.FormatNum(FightController.Instance.mainHero.tabAttack), GameRun.Text("m_DpsLabel"));
 		}
 	}
 }
