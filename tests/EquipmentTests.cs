@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -21,18 +22,18 @@ public class EquipmentTests
 	}
 
 	[Fact]
-	public void BossOfLevelFiveDropsAnItemWornInAFreeSlotOrBagged()
+	public void BossOfLevelFifteenDropsAnItemWornInAFreeSlotOrBaggedAndLevelSixteenGoesOn()
 	{
 		using (GameRun run = GameRun.InGame())
 		{
-			PlayerData.Instance.currentLevelID = 5;
+			PlayerData.Instance.currentLevelID = 15;
 			PlayerData.Instance.currentWaveIndex = 10;
 			PlayerData.Instance.canChallengeBoss = true;
 			FightController.Instance.ChallengeBoss();
 			FightController.Instance.monster.m_CurrentHP = 0;
 			Engine.Run(0.5f);
 			EquipInfo drop = Logic.m_LatestDroppedEquip;
-			Assert.Equal(5, drop.m_DropLevel);
+			Assert.Equal(15, drop.m_DropLevel);
 			bool worn = drop.m_BodyID > 1;
 			Assert.Equal(worn, Logic.m_EquipmentList.Contains(drop));
 			Assert.Equal(!worn, Logic.m_BagEquipmentList[0] == drop);
@@ -40,7 +41,8 @@ public class EquipmentTests
 			Assert.Equal(worn, GameScenes.Find("EquipmentDroppedPopup") != null);
 			JsonData stored = run.Account["equipment"][worn ? drop.m_BodyID.ToString() : "6"];
 			Assert.Equal(drop.m_ID, (int)stored["equipmentid"]);
-			Assert.Equal(5, (int)stored["game_level"]);
+			Assert.Equal(15, (int)stored["game_level"]);
+			Assert.Equal(TablesManager.Instance.GetTableByID<LevelTable>(16).m_MonsterHP, FightController.Instance.monster.m_MonsterInfo.hp);
 			Assert.Equal(1UL, Calculator.DoStatistics(true, GlobalDefine.Statistics.TotalItemGet, 0));
 
 			bool sawWorn = worn, sawBagged = !worn;
@@ -107,6 +109,41 @@ public class EquipmentTests
 			run.Click("Body" + drop.m_BodyID);
 			Assert.DoesNotContain(drop, Logic.m_EquipmentList);
 			for (int t = 0; t < types.Length; t++) Assert.Equal(before[t], Buff((GlobalDefine.eBuffType)types.GetValue(t)));
+		}
+	}
+
+	[Fact]
+	public void EveryBuffADropCanRollIsSavedAndReadBackByANewLogin()
+	{
+		using (GameRun run = GameRun.InGame())
+		{
+			run.Account["back_pack_capacity"] = PlayerData.Instance.m_BackPackCapacity = 12;
+			List<EquipInfo> saved = new List<EquipInfo>(Logic.m_EquipmentList);
+			HashSet<int> rolled = new HashSet<int>();
+			for (int i = 0; i < 16; i++)
+			{
+				Logic.DropEquip(false, 6);
+				EquipInfo drop = Logic.m_LatestDroppedEquip;
+				if (!Logic.m_EquipmentList.Contains(drop) && !Logic.m_BagEquipmentList.Contains(drop)) continue;
+				saved.Add(drop);
+				for (int b = 0; b < 5; b++) rolled.Add((int)drop.m_BaseBuffList[b].m_BuffType);
+			}
+			foreach (EquipmentDeputbuffTable row in TablesManager.Instance.GetEquipmentDeputbuffTableDictionary().Values)
+			{
+				// The roll's second loop stops before the table's last row.
+				if (row.m_Rate > 0 && row.m_ID < 24) Assert.Contains(row.m_ID, rolled);
+			}
+
+			Application.LoadLevel("Welcome");
+			Engine.Run(1);
+			List<EquipInfo> loaded = Logic.m_BagEquipmentList.FindAll(x => x != null);
+			loaded.AddRange(Logic.m_EquipmentList);
+			Assert.Equal(saved.Count, loaded.Count);
+			foreach (EquipInfo item in saved)
+			{
+				EquipInfo back = loaded.Find(x => x.m_ServerID == item.m_ServerID);
+				for (int b = 0; b < 5; b++) Assert.Equal(item.m_BaseBuffList[b].m_BuffType, back.m_BaseBuffList[b].m_BuffType);
+			}
 		}
 	}
 

@@ -41,12 +41,13 @@ static class Program
 
 		string[] maps = { "Forest", "Desert", "Glacier" };
 		Dictionary<uint, LevelTable> levels = new Dictionary<uint, LevelTable>();
-		for (uint l = 1; l <= 15; l++)
+		// Levels 1 to 100, the map changing every 5 levels; at 1.4 a level the boss HP of level 100 still fits its ulong.
+		for (uint l = 1; l <= 100; l++)
 		{
-			ulong hp = (ulong)Math.Ceiling(10 * Math.Pow(1.5, l - 1));
+			ulong hp = (ulong)Math.Ceiling(10 * Math.Pow(1.4, l - 1));
 			levels[l] = new LevelTable
 			{
-				m_ID = l, m_BGName = "bg" + ((l - 1) / 5 + 1), m_MapName = maps[(l - 1) / 5], m_MonsterIDArray = new[] { 1, 2, 3 }, m_BossID = 101,
+				m_ID = l, m_BGName = "bg" + ((l - 1) / 5 % 3 + 1), m_MapName = maps[(l - 1) / 5 % 3], m_MonsterIDArray = new[] { 1, 2, 3 }, m_BossID = 101,
 				m_MonsterHP = hp, m_BossHP = hp * 10, m_MonsterCoins = 5 * l, m_BossCoins = 50 * l, m_ChallengeCD = 30,
 				m_EqmUpgradeAddCost = 1f + 0.1f * l, m_Recycle = 10 * l, m_MapFogColor = new[] { 0.5f, 0.5f, 0.6f }, m_MapFogEndDistance = 100, m_MapFogDensity = 0.01f,
 			};
@@ -82,7 +83,8 @@ static class Program
 		Write(skillTable);
 
 		string[] bodies = { "Sword", "Helmet", "Armor", "Gloves", "Belt", "Boots" };
-		int[] effects = { 1, 4, 11, 9, 6, 32 };
+		// The top (armor) has its own skill-duration buff (31-38: the skill is the type less 30); no sub-buff rolls type 16.
+		int[] effects = { 1, 4, 32, 9, 6, 11 };
 		Dictionary<uint, EquipmentsTable> equipments = new Dictionary<uint, EquipmentsTable>();
 		for (int i = 0; i < 9; i++)
 		{
@@ -102,7 +104,7 @@ static class Program
 			if (i > 24 && i < 31) continue;
 			string name = i > 30 ? "Skill " + (i - 30) + " duration" : Enum.IsDefined(typeof(GlobalDefine.eBuffType), (int)i) ? ((GlobalDefine.eBuffType)i).ToString() : "Unused " + i;
 			itemBuffs[i] = new ItemBuffTable { m_ID = (int)i, m_Description = name, m_BuffBaseValue = 50, m_LevelModifiy = 0.002f, m_Discount = 50 };
-			if (i <= 24) deputs[i] = new EquipmentDeputbuffTable { m_ID = (int)i, m_Rate = Enum.IsDefined(typeof(GlobalDefine.eBuffType), (int)i) ? 10 : 0 };
+			if (i <= 24) deputs[i] = new EquipmentDeputbuffTable { m_ID = (int)i, m_Rate = Enum.IsDefined(typeof(GlobalDefine.eBuffType), (int)i) && i != 16 ? 10 : 0 };
 		}
 		Write(itemBuffs);
 		Write(deputs);
