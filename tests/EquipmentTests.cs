@@ -90,12 +90,12 @@ public class EquipmentTests
 	{
 		using (GameRun run = GameRun.InGame())
 		{
-			System.Array types = System.Enum.GetValues(typeof(GlobalDefine.eBuffType));
-			int[] before = new int[types.Length];
+			GlobalDefine.eBuffType[] types = (GlobalDefine.eBuffType[])System.Enum.GetValues(typeof(GlobalDefine.eBuffType));
+			int[] before = null;
 			EquipInfo drop = null;
 			for (int i = 0; i < 50 && drop == null; i++)
 			{
-				for (int t = 0; t < types.Length; t++) before[t] = Buff((GlobalDefine.eBuffType)types.GetValue(t));
+				before = System.Array.ConvertAll(types, Buff);
 				int bodies = Logic.m_EquipmentList.Count;
 				Logic.DropEquip(false, 6);
 				if (Logic.m_EquipmentList.Count > bodies && Logic.GetEquipedSetItemNumbersNQuality(1) / 100 == 4) drop = Logic.m_LatestDroppedEquip;
@@ -103,12 +103,12 @@ public class EquipmentTests
 			int own = 0;
 			for (int i = 0; i <= drop.m_Quality; i++) if (drop.m_UpgradedBuffList[i].m_BuffType == GlobalDefine.eBuffType.AllDPSRate) own += drop.m_UpgradedBuffList[i].m_Value;
 			// The fourth set-1 piece brings the set's AllDPSRate bonus.
-			Assert.True(Buff(GlobalDefine.eBuffType.AllDPSRate) > before[6] + own);
+			Assert.True(Buff(GlobalDefine.eBuffType.AllDPSRate) > before[System.Array.IndexOf(types, GlobalDefine.eBuffType.AllDPSRate)] + own);
 
 			run.Click("Body" + drop.m_BodyID);
 			run.Click("Body" + drop.m_BodyID);
 			Assert.DoesNotContain(drop, Logic.m_EquipmentList);
-			for (int t = 0; t < types.Length; t++) Assert.Equal(before[t], Buff((GlobalDefine.eBuffType)types.GetValue(t)));
+			Assert.Equal(before, System.Array.ConvertAll(types, Buff));
 		}
 	}
 
@@ -128,10 +128,11 @@ public class EquipmentTests
 				saved.Add(drop);
 				for (int b = 0; b < 5; b++) rolled.Add((int)drop.m_BaseBuffList[b].m_BuffType);
 			}
-			foreach (EquipmentDeputbuffTable row in TablesManager.Instance.GetEquipmentDeputbuffTableDictionary().Values)
+			Dictionary<uint, EquipmentDeputbuffTable> deputs = TablesManager.Instance.GetEquipmentDeputbuffTableDictionary();
+			foreach (EquipmentDeputbuffTable row in deputs.Values)
 			{
 				// The roll's second loop stops before the table's last row.
-				if (row.m_Rate > 0 && row.m_ID < 24) Assert.Contains(row.m_ID, rolled);
+				if (row.m_Rate > 0 && row.m_ID < deputs.Count) Assert.Contains(row.m_ID, rolled);
 			}
 
 			Application.LoadLevel("Welcome");
