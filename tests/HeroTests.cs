@@ -64,6 +64,7 @@ public class HeroTests
 			PlayerData.Instance.AddCoins(1000000);
 			PlayerData.Instance.currentLevelID = 3;
 			while (Hero.m_Level < 80) run.Click("HeroRow/button");
+			PlayerData.Instance.SpendResource(GlobalDefine.eResourceType.Gold, PlayerData.Instance.ownCoins - 20);
 			run.Click("SkillRow7/button");
 			run.Click("PlayerPrestigePopup/m_ConfirmButtonGO");
 			Engine.Run(2);

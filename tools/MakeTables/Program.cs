@@ -76,7 +76,7 @@ static class Program
 			skillTable[(uint)i + 1] = new SkillTable
 			{
 				m_ID = i + 1, m_Name = skillNames[i], m_Description = i == 6 ? "Start again from level 1 for {0} revial" : skillNames[i] + " of the hero",
-				m_UnlockLevel = unlock[i], m_BaseCost = (ulong)(100 * (i + 1)), m_EffectType = effectTypes[i],
+				m_UnlockLevel = unlock[i], m_BaseCost = i == 6 ? 0UL : (ulong)(100 * (i + 1)), m_EffectType = effectTypes[i],
 				m_EffectBase = i == 6 ? 10 : 50, m_EffectAdd = i == 6 ? 5 : 20,
 			};
 		}
