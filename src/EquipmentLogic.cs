@@ -158,7 +158,7 @@ public class EquipmentLogic
             //make 16 from 31x, x as skill id, from [2,8]
             if (30 < (int)equipInfo.m_BaseBuffList[i].m_BuffType && 40 > (int)equipInfo.m_BaseBuffList[i].m_BuffType)
             {
-                equipInfo.m_BaseBuffList[0].m_Data = (int)equipInfo.m_BaseBuffList[i].m_BuffType % 30;
+                equipInfo.m_BaseBuffList[i].m_Data = (int)equipInfo.m_BaseBuffList[i].m_BuffType % 30;
 
                 equipInfo.m_BaseBuffList[i].m_BuffType = (GlobalDefine.eBuffType)GlobalDefine.eBuffType.SkillDurationRate;
             }
@@ -185,11 +185,11 @@ public class EquipmentLogic
             }
         }
 
-        int randomRate = Random.Range(1, rateSum);
+        int randomRate = Random.Range(1, rateSum + 1);
         int leftPoint = 1;
         int rightPoint = 1;
         int buffType = 1;
-        for (int i = 1; i < deputbuffTableLength; i++)
+        for (int i = 1; i < (deputbuffTableLength + 1); i++)
         //can't be 0.SkillDurationRate
         {
             if (ignoreBuff1 != i && ignoreBuff2 != i && ignoreBuff3 != i && ignoreBuff4 != i)
@@ -616,7 +616,7 @@ public class EquipmentLogic
                 if (null == equipInfo)
                 {
                     ZMDebug.Log("No valid item found when loading EquipInfos from server!");
-                    return;
+                    continue;
                 }
                 equipInfo.m_ServerID = int.Parse(equipData[index]["id"].ToString());
                 m_ItemServerIDArray[equipInfo.m_ServerID] = 1;
@@ -1101,7 +1101,7 @@ public class EquipmentLogic
         return buffType;
     }
 
-    public int SetBuffType(int preType, int data)
+    public int SetBuffType(int preType, ref int data)
     {
         int nextType = preType;
         if (30 < preType && 40 > preType)

@@ -26,7 +26,8 @@ public class EventsLogic  {
 		m_EventsTableList.ForEach(x=>{m_AllPower += x.m_Power;});
 		m_EventsTableList.Sort((x, y) => { 
 			if (x.m_Power > y.m_Power) return 1; 
-			return -1;});
+			return x.m_Power < y.m_Power ? -1 : 0;});
+		m_TriggerInterval = (int)data["events_interval"];
 		m_Time = m_TriggerInterval;
 		m_IsInited = true;
 	}
@@ -50,6 +51,7 @@ public class EventsLogic  {
 				ets = m_EventsTableList[i];
 				break;
 			}
+			randPower -= power;
 		}
 	}
 }

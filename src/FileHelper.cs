@@ -27,6 +27,10 @@ public class FileHelper
 
     public static string GetStreamingAssetsPath()
     {
+        if (Application.platform != RuntimePlatform.Android)
+        {
+            return Application.streamingAssetsPath + "/";
+        }
         return "jar:file://" + Application.dataPath + "!/assets/";
     }
     public static byte[] LoadStreamingAsset( string fileName )

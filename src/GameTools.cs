@@ -12,12 +12,12 @@ public class GameTools
     private static string[] m_CharDataArray = {"K", "K", "K", "M", "M", "M", "B", "B", "B", "T", "T", "T", "aa", "aa", "aa", "bb","bb","bb", "cc","cc","cc","dd","dd","dd","ee","ee","ee","ff","ff","ff","gg","gg","gg","hh","hh","hh", "ii","ii","ii", "jj","jj","jj", "kk","kk","kk", "ll","ll","ll", "mm","mm","mm", "nn","nn","nn", "oo","oo","oo", "pp","pp","pp", "qq","qq","qq", "rr","rr","rr", "ss","ss","ss", "tt","tt","tt", "uu","uu","uu", "vv","vv","vv", "ww","ww","ww", "xx","xx","xx", "yy","yy","yy", "zz","zz","zz", "aaa", "aaa", "aaa", "bbb", "bbb", "bbb", "ccc", "ccc", "ccc", "ddd", "ddd", "ddd", "eee", "eee", "eee", "fff", "fff", "fff", "ggg", "ggg", "ggg", "hhh", "hhh", "hhh", "iii", "iii", "iii", "jjj", "jjj", "jjj", "kkk", "kkk", "kkk", "lll", "lll", "lll", "mmm", "mmm", "mmm", "nnn", "nnn", "nnn", "ooo", "ooo", "ooo", "ppp", "ppp", "ppp", "qqq", "qqq", "qqq", "rrr", "rrr", "rrr", "sss", "sss", "sss", "ttt", "ttt", "ttt", "uuu", "uuu", "uuu", "vvv", "vvv", "vvv", "www", "www", "www", "xxx", "xxx", "xxx", "yyy", "yyy", "yyy", "zzz", "zzz", "zzz" };
     public static string FormatNum(int num)
     {
-        return FormatNum((ulong)num);
+        return num < 0 ? "-" + FormatNum((ulong)-(long)num) : FormatNum((ulong)num);
     }
         
     public static string FormatNum(double num )
     {
-        string sstr = num.ToString("N");
+        string sstr = num.ToString("N", CultureInfo.InvariantCulture);
         sstr = sstr.Replace(",", "");
         sstr = sstr.Substring(0, sstr.LastIndexOf("."));
         int c = sstr.Length - 4;

@@ -131,8 +131,7 @@ public class EquipmentTests
 			Dictionary<uint, EquipmentDeputbuffTable> deputs = TablesManager.Instance.GetEquipmentDeputbuffTableDictionary();
 			foreach (EquipmentDeputbuffTable row in deputs.Values)
 			{
-				// The roll's second loop stops before the table's last row.
-				if (row.m_Rate > 0 && row.m_ID < deputs.Count) Assert.Contains(row.m_ID, rolled);
+				if (row.m_Rate > 0) Assert.Contains(row.m_ID, rolled);
 			}
 
 			Application.LoadLevel("Welcome");

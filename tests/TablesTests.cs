@@ -11,6 +11,9 @@ public class TablesTests
 		Dictionary<uint, LevelTable> levels = FileHelper.Deserialize<LevelTable>("LevelTable");
 		Assert.Equal("bg1", levels[1].m_BGName);
 		Assert.Empty(FileHelper.Deserialize<LevelTable>("NoSuchTable"));
+		Application.platform = RuntimePlatform.WindowsEditor;
+		try { Assert.Equal("bg1", FileHelper.Deserialize<LevelTable>("LevelTable")[1].m_BGName); }
+		finally { Application.platform = RuntimePlatform.Android; }
 
 		Engine.Reset();
 		TablesManager tables = new GameObject("TablesManager").AddComponent<TablesManager>();

@@ -116,6 +116,7 @@ namespace GameServer
 			data["token"] = token;
 			data["connect_id"] = (m_NextConnect++).ToString();
 			data["server_date_time"] = DateTime.Now.Ticks.ToString();
+			data["events_interval"] = m_Seed["events_interval"];
 			return Reply(0, data);
 		}
 

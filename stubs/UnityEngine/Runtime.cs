@@ -1,6 +1,6 @@
-// Stand-in for Unity's runtime services and built-in components: Debug, Application (Android, the
-// built game's folder), Resources, PlayerPrefs (in memory), WWW (real HTTP; jar:file:// read from the
-// folder), Animator, Collider, ParticleSystem, Camera, RenderSettings.
+// Stand-in for Unity's runtime services and built-in components: Debug, Application (Android unless a
+// test sets another, the built game's folder), Resources, PlayerPrefs (in memory), WWW (real HTTP;
+// jar:file:// read from the folder), Animator, Collider, ParticleSystem, Camera, RenderSettings.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,8 +20,9 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
+		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "assets"); } }
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
 		public static void LoadLevel(string name) { Engine.QueueLoad(name, false); }
 		public static void LoadLevelAdditive(string name) { Engine.QueueLoad(name, true); }
