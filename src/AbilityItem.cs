@@ -271,9 +271,9 @@ public class AbilityItem : MonoBehaviour {
 
 						levelUpBtn10.isEnabled = PlayerData.Instance.CheckCanLevelUpMore(stype, 10);
 
-						// At level 991 or more, ten more levels would go past the 999 cap, so the
+						// At level 990 or more, ten more levels would go past the 999 cap, so the
 						// cost shows as infinite.
-						if((int)PlayerData.Instance.mainHeroInfo.m_Level >= 991)
+						if((int)PlayerData.Instance.mainHeroInfo.m_Level >= 990)
 						{
 							levelUpBtn10.costlabel.text = "∞";
 						}

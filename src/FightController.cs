@@ -120,12 +120,23 @@ public class FightController : SingletonMonoBehaviour<FightController>
 	}
 
 	/// <summary>
-	/// Syncs the heroes on screen with the fighting list. The removal list is built before the new
-	/// heroes are added, so new heroes are never removed in the same pass.
+	/// Syncs the heroes on screen with the fighting list. The heroes that left are removed before
+	/// the new ones are added, so a new hero can take a slot that a leaving one frees.
 	/// </summary>
 	void _OnReArrageHero(bool isApplySpawEff) {
 		int[] avaibleTypeIDs = SingletonMonoBehaviour<PlayerData>.Instance.GetFightingHeroes();
 		List<Unitor> tobeRemovedList = m_NowHeroList.FindAll(x=>{return System.Array.IndexOf(avaibleTypeIDs,x.m_UnitInfo.m_TypeID) < 0;});
+
+		for (int i = tobeRemovedList.Count - 1; i >= 0; i--) {
+			Unitor u = tobeRemovedList[i];
+			// Frees the hero's slot before destroying it so the slot can be reused.
+			_ReBackStandID(u.m_StandIDX);
+			u.m_StandIDX = -1;
+			GameTools.PlayVfx(SingletonMonoBehaviour<ConfManager>.Instance.m_EffectCompanionLeaveSceneGO,u.transform.position);
+			m_NowHeroList.Remove(u);
+			tobeRemovedList.RemoveAt(i);
+			UnityEngine.Object.Destroy(u.gameObject);
+		}
 
 		for (int i = 0; i < avaibleTypeIDs.Length; ++i) {
 			int typeID = avaibleTypeIDs[i];
@@ -141,8 +152,9 @@ public class FightController : SingletonMonoBehaviour<FightController>
 				u.transform.localPosition = heroPositionTF.localPosition;
 			}else {
 				standID = _GetNewStandID();
-				// With every slot taken, the loop stops and the remaining heroes are not spawned.
-				if (standID.Equals(-1)) break;
+				// With every slot taken, the clone is dropped, the loop stops and the remaining heroes
+				// are not spawned.
+				if (standID.Equals(-1)) { UnityEngine.Object.Destroy(u.gameObject); break; }
 				Vector5 v5= _StandID2V5(standID);
 				Vector3 v3 = new Vector3(v5.x,v5.y,v5.z);
 				u.m_StandIDX = standID;
@@ -156,16 +168,6 @@ public class FightController : SingletonMonoBehaviour<FightController>
 			}
 
 			m_NowHeroList.Add(u);
-		}
-        for (int i = tobeRemovedList.Count - 1; i >= 0; i--) {
-			Unitor u = tobeRemovedList[i];
-			// Frees the hero's slot before destroying it so the slot can be reused.
-			_ReBackStandID(u.m_StandIDX);
-			u.m_StandIDX = -1;
-			GameTools.PlayVfx(SingletonMonoBehaviour<ConfManager>.Instance.m_EffectCompanionLeaveSceneGO,u.transform.position);
-			m_NowHeroList.Remove(u);
-			tobeRemovedList.RemoveAt(i);
-			UnityEngine.Object.Destroy(u.gameObject);
 		}
 	}
 
@@ -329,12 +331,11 @@ public class FightController : SingletonMonoBehaviour<FightController>
         if (null == monster) return;
         float time = 1.0f;
         StartCoroutine(SingletonMonoBehaviour<PlayerData>.Instance.m_PVPLogic.AccountCheckLocal(0));
-        // The flag is read right after the check coroutine starts. When it is set, no result is
-        // shown and the monster stays.
+        // The flag is read right after the check coroutine starts. When it is set, the result is
+        // reported after 10 s instead of 1 s.
         if (SingletonMonoBehaviour<PlayerData>.Instance.m_PVPLogic.m_CheatConfirm)
         {
             time = 10.0f;
-            return;
         }
         GamePlayUI.Instance.showTweenTips(GamePlayUI.Instance.challengeFail);
         StartCoroutine(_ShowPVPResult(time, monster.m_MonsterInfo.m_Type, false));
@@ -366,7 +367,6 @@ public class FightController : SingletonMonoBehaviour<FightController>
                         if (SingletonMonoBehaviour<PlayerData>.Instance.m_PVPLogic.m_CheatConfirm)
                         {
                             time = 10.0f;
-                            return;
                         }
                         StartCoroutine(_ShowPVPResult(time, monster.m_MonsterInfo.m_Type, true));
                         UnityEngine.Object.Destroy(monster.gameObject);
@@ -393,11 +393,11 @@ public class FightController : SingletonMonoBehaviour<FightController>
                 uint levelId = SingletonMonoBehaviour<PlayerData>.Instance.currentLevelID;
                 long waveIndex = SingletonMonoBehaviour<PlayerData>.Instance.currentWaveIndex;
 
-                // Boss timed out: the loss is reported with the wave index plus one, and there are
-                // no coins.
+                // Boss timed out: the loss is reported with the wave index plus one, capped at 10,
+                // and there are no coins.
                 if (monster.m_IsBoss && 0>=challengeCD && 0 < monster.m_CurrentHP)
                 {
-                    waveIndex++;
+                    waveIndex = (long)Mathf.Min(10,waveIndex+1);
                     requestData = ServerManager.Hash("level", (long)levelId, "wave", waveIndex);
                     SingletonMonoBehaviour<ServerManager>.Instance.Post("/pve/loost/", _OnResponseValidateMonsterDrops, requestData, true);
                     UnityEngine.Object.Destroy(monster.gameObject);

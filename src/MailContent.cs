@@ -120,14 +120,14 @@ public class MailContent : MonoBehaviour
 		{
 			return;
 		}
-		// A reply without a "data" key is dropped before the result code is looked at.
-		if (!data.Keys.Contains("data"))
-		{
-			return;
-		}
 		if ((int)data["result"] != 0)
 		{
 			ZMDebug.Log ("onResponseNewMail ERROR! " + data["error"]);
+			return;
+		}
+		// A reply without a "data" key is dropped once its result code has been looked at.
+		if (!data.Keys.Contains("data"))
+		{
 			return;
 		}
 		

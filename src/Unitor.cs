@@ -119,7 +119,7 @@ public class Unitor : MonoBehaviour
 			{
 			
 				m_Animtor.gameObject.SetActive(true);
-				m_Stage = 0;
+				if (tt >= m_AttackDelay) m_Stage = 0;
 		
 			}
 			if (tt >= maxf)

@@ -363,9 +363,10 @@ public class WelcomeController : MonoBehaviour {
 		int errorcode = int.Parse(data["result"].ToString());
 		ConfManager.Instance.DisplayErrorCode(errorcode);
 
-		// Each callback adds the logout handler again, so repeated calls subscribe more than once.
+		// The logout handler is taken off first, so repeated calls subscribe it only once.
 		if(VerInfo.Instance.m_payType == VerInfo.payType.dangle)
 		{
+			SDK360Listener.onLogOut -= HandleonLogOut;
 			SDK360Listener.onLogOut += HandleonLogOut;
 		}
 	}

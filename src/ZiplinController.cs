@@ -72,8 +72,8 @@ public class ZiplinController : MonoBehaviour
 			m_ChestTF.rotation = Quaternion.Slerp(m_ChestTF.rotation, m_ZiplinTF.rotation, Time.deltaTime * 10f);
 
 			// The timeout counts only after the fly-in tween finishes, because m_ZiplinFlyingIn is
-			// cleared in OnZiplinFlyFinished.
-			if (m_ZiplinFlyingIn == false && Time.time > m_ShowTime + m_FlyTime) {
+			// cleared and m_ShowTime set in OnZiplinFlyFinished; it releases the carrier once.
+			if (m_ZiplinFlyingIn == false && m_ZiplinFlyingAlway == false && Time.time > m_ShowTime + m_FlyTime) {
 				m_ZiplinFlyingAlway = true;
 				_ReleaseZiplin();
 			}
@@ -94,8 +94,8 @@ public class ZiplinController : MonoBehaviour
 	
 	private void _OnClick(GameObject btn)
 	{
-		// Taps after release are ignored, so the chest can drop only once.
-		if (m_NotSeperate == true) {
+		// Taps after release, or while the carrier leaves, are ignored, so the chest can drop only once.
+		if (m_NotSeperate == true && m_ZiplinFlyingAlway == false) {
 			m_ZiplinFlyingAlway = true;
 			_ReleaseChest();
 			StartCoroutine(_ReleaseZiplinInSeconds(1f));
@@ -112,10 +112,11 @@ public class ZiplinController : MonoBehaviour
 		m_ChestTP.from = m_ChestTF.localPosition;
 		m_ChestTP.to = new Vector3(m_ChestTF.localPosition.x, -3.75f, m_ChestTF.localPosition.z);
 		m_ChestTP.Play(true);
-		// The rotation tween runs only when local yaw is above 45; Unity reports euler angles in 0
-		// to 360, so the -45 test is never true.
-		if (-45f > m_ChestTF.localEulerAngles.y || 45f < m_ChestTF.localEulerAngles.y) {
-			m_ChestTR.from = m_ChestTF.localEulerAngles;
+		// The rotation tween runs only when local yaw is beyond 45 either way; Unity reports euler
+		// angles in 0 to 360, so the yaw is first brought into -180 to 180.
+		float yaw = m_ChestTF.localEulerAngles.y > 180f ? m_ChestTF.localEulerAngles.y - 360f : m_ChestTF.localEulerAngles.y;
+		if (-45f > yaw || 45f < yaw) {
+			m_ChestTR.from = new Vector3(m_ChestTF.localEulerAngles.x, yaw, m_ChestTF.localEulerAngles.z);
 			m_ChestTR.to = new Vector3(0f, 0f, 0f);
 			m_ChestTR.Play(true);
 		}
@@ -142,6 +143,7 @@ public class ZiplinController : MonoBehaviour
 		} else {
 			m_ZiplinAnimator.enabled = true;
 			m_ZiplinTF.collider.enabled = true;
+			if (m_ZiplinFlyingIn) m_ShowTime = Time.time;
 			m_ZiplinFlyingIn = false;
 			
 			m_ZiplinTP.ResetToBeginning();

@@ -66,4 +66,21 @@ public class FightTests
 			Assert.Equal(2, (int)run.Account["level"]);
 		}
 	}
+
+	[Fact]
+	public void PartnerWaitsItsAttackDelayBeforeItsFirstSwing()
+	{
+		using (GameRun run = GameRun.InGame())
+		{
+			FightController.Instance.monster.m_CurrentHP = ulong.MaxValue / 2;
+			Unitor prefab = ConfManager.Instance.m_HeroList.Find(x => x.m_UnitInfo.m_TypeID == 50001);
+			Unitor late = ConfManager.Instance.Clone<Unitor>(prefab.gameObject, FightController.Instance.containerTF);
+			late.m_UnitInfo = PlayerData.Instance.GetUnitInfoByID(50001);
+			late.m_AttackDelay = 3f;
+			Engine.Run(2.8f);
+			Assert.NotEqual("attack", late.m_Animtor.currentState);
+			Engine.Run(2.7f);
+			Assert.Equal("attack", late.m_Animtor.currentState);
+		}
+	}
 }

@@ -31,12 +31,14 @@ public class ZiplinTests
 	}
 
 	[Fact]
-	public void UntappedCarrierLeavesAndGivesNothing()
+	public void UntappedCarrierLeavesAndATapWhileItLeavesGivesNothing()
 	{
 		using (GameRun run = CarrierArrived())
 		{
 			ulong gold = PlayerData.Instance.ownCoins, gems = PlayerData.Instance.m_Gems;
-			Engine.Run(25);
+			Engine.Run(11);
+			run.Click("m_ZiplinTF");
+			Engine.Run(14);
 			Assert.Null(GameScenes.Find("ZiplinNChest"));
 			Assert.Equal(gold, PlayerData.Instance.ownCoins);
 			Assert.Equal(gems, PlayerData.Instance.m_Gems);
