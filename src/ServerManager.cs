@@ -19,7 +19,7 @@ public class ServerManager : SingletonMonoBehaviour<ServerManager>
 		Err_Network,
 	}
 
-	public static string m_PaltfromAccID;
+	public static string m_PlatformAccID;
 
 	public string m_ServerRequestURL;
 	public int m_ServerID = 0;

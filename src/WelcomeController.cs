@@ -27,8 +27,8 @@ public class WelcomeController : MonoBehaviour {
 	[SerializeField]
 	private GameObject	m_ComicGO;
 	
-	private string				m_PaltfromAccID;
-	private bool				m_IsFirstLunch;
+	private string				m_PlatformAccID;
+	private bool				m_IsFirstLaunch;
 
 	[SerializeField]
 	private GameObject			m_LoadingGO;
@@ -129,15 +129,15 @@ public class WelcomeController : MonoBehaviour {
 		
 		m_NameInput.enabled = false;
 		
-		m_PaltfromAccID = null;
+		m_PlatformAccID = null;
 		
-		// Config is loaded additively only when player data was not yet created; m_IsFirstLunch
-		// also picks version check versus direct login in _Lunch.
+		// Config is loaded additively only when player data was not yet created; m_IsFirstLaunch
+		// also picks version check versus direct login in _Launch.
 		if (!PlayerData.m_IsCreated) {
-			m_IsFirstLunch = true;
+			m_IsFirstLaunch = true;
 			Application.LoadLevelAdditive("Config");
 		}else {
-			m_IsFirstLunch = false;
+			m_IsFirstLaunch = false;
 		}
 		
 		isLoading = true;
@@ -161,16 +161,16 @@ public class WelcomeController : MonoBehaviour {
 		// handler.
 		SDK360Listener.onLoginIn -= HandleonLoginIn;
 
-		m_PaltfromAccID = usrinfo;
+		m_PlatformAccID = usrinfo;
 
-		ZMDebug.Log("dbg m_PaltfromAccID=" + m_PaltfromAccID);
+		ZMDebug.Log("dbg m_PlatformAccID=" + m_PlatformAccID);
 
-		ServerManager.m_PaltfromAccID = m_PaltfromAccID;
-		Umeng.GA.ProfileSignIn(ServerManager.m_PaltfromAccID,VerInfo.Instance.m_loginType);
-		StartCoroutine(_Lunch());
+		ServerManager.m_PlatformAccID = m_PlatformAccID;
+		Umeng.GA.ProfileSignIn(ServerManager.m_PlatformAccID,VerInfo.Instance.m_loginType);
+		StartCoroutine(_Launch());
 	}
 	
-	private IEnumerator _Lunch() {
+	private IEnumerator _Launch() {
 
 		// Waits one frame before reading version info and SDK values.
 		yield return null;
@@ -229,7 +229,7 @@ public class WelcomeController : MonoBehaviour {
 		
 		m_VersionLabel.text = VerInfo.Instance.m_Version;
 		
-		if (m_IsFirstLunch) {
+		if (m_IsFirstLaunch) {
 			// Only a force-update status or no error goes on; any other status reloads the scene
 			// after 10 seconds.
 			ServerManager.Instance.CheckVersion((status) => {
@@ -282,7 +282,7 @@ public class WelcomeController : MonoBehaviour {
 	private void _LoginInServer() {
 
 		// Falls back to the device UDID when no platform account ID was received.
-		string logPlatRoleID = string.IsNullOrEmpty(m_PaltfromAccID) ? ServerManager.Instance.UDID : m_PaltfromAccID;
+		string logPlatRoleID = string.IsNullOrEmpty(m_PlatformAccID) ? ServerManager.Instance.UDID : m_PlatformAccID;
 		Umeng.GA.ProfileSignIn(logPlatRoleID);
 
 		ServerManager.Instance.m_IsEncrypt = true;
@@ -327,7 +327,7 @@ public class WelcomeController : MonoBehaviour {
 			
 			// On first launch the player must press the button; on later launches the game scene
 			// loads at once.
-			if (m_IsFirstLunch) {
+			if (m_IsFirstLaunch) {
 				isLoading = false;
 			}else {
 				_OnStartHandler(null);
@@ -374,20 +374,20 @@ public class WelcomeController : MonoBehaviour {
 	private void _OnSignHandler(GameObject button) {
 		m_InfoLabel.gameObject.SetActive(false);
 		
-		string logPlatRoleID = string.IsNullOrEmpty(m_PaltfromAccID) ? ServerManager.Instance.UDID : m_PaltfromAccID;
+		string logPlatRoleID = string.IsNullOrEmpty(m_PlatformAccID) ? ServerManager.Instance.UDID : m_PlatformAccID;
 		string playerName = m_NameInput.value;
 		
-		JsonData tipsString = new JsonData();
-		tipsString["udid"] = logPlatRoleID;
-		tipsString["name"] = playerName;
-		tipsString["cdkey"] = m_JHMInput.value;
-		tipsString["source"] = "lordanor";
+		JsonData signupPara = new JsonData();
+		signupPara["udid"] = logPlatRoleID;
+		signupPara["name"] = playerName;
+		signupPara["cdkey"] = m_JHMInput.value;
+		signupPara["source"] = "lordanor";
 		// Overwrites the value set on the line before, so only the login type is sent.
-		tipsString["source"] = VerInfo.Instance.m_loginType;
+		signupPara["source"] = VerInfo.Instance.m_loginType;
 		
 		// Sign-up answers use the same handler as login, so a successful sign-up follows the "0"
 		// path.
-		ServerManager.Instance.Post("/account/signup/", _OnLoginCallback, tipsString, true);
+		ServerManager.Instance.Post("/account/signup/", _OnLoginCallback, signupPara, true);
 	}
 	
 	private void _OnStartHandler(GameObject button) {
