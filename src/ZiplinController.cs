@@ -23,17 +23,17 @@ public class ZiplinController : MonoBehaviour
 	public float m_FlyTime;
 	
 	private float m_ShowTime;
-	private bool m_ZiplinFlyingAlway;
+	private bool m_ZiplinFlyingAway;
 	private bool m_NotSeperate = true;
 	private bool m_ZiplinFlyingIn = true;
 	
 	void Start ()
 	{
 		UIEventListener.Get(m_ZiplinTF.gameObject).onClick = _OnClick;
-		_InitializingZilpinNChest();
+		_InitializingZiplinNChest();
 	}
 	
-	private void _InitializingZilpinNChest()
+	private void _InitializingZiplinNChest()
 	{
 		// zipline init transform
 		m_ZiplinTF.localPosition = m_ZiplinStartPos;	
@@ -73,8 +73,8 @@ public class ZiplinController : MonoBehaviour
 
 			// The timeout counts only after the fly-in tween finishes, because m_ZiplinFlyingIn is
 			// cleared and m_ShowTime set in OnZiplinFlyFinished; it releases the carrier once.
-			if (m_ZiplinFlyingIn == false && m_ZiplinFlyingAlway == false && Time.time > m_ShowTime + m_FlyTime) {
-				m_ZiplinFlyingAlway = true;
+			if (m_ZiplinFlyingIn == false && m_ZiplinFlyingAway == false && Time.time > m_ShowTime + m_FlyTime) {
+				m_ZiplinFlyingAway = true;
 				_ReleaseZiplin();
 			}
 		}
@@ -88,15 +88,15 @@ public class ZiplinController : MonoBehaviour
 	
 	private void _FlyZiplin()
 	{
-		_InitializingZilpinNChest();
+		_InitializingZiplinNChest();
 		m_ZiplinAnimator.enabled = true;
 	}
 	
 	private void _OnClick(GameObject btn)
 	{
 		// Taps after release, or while the carrier leaves, are ignored, so the chest can drop only once.
-		if (m_NotSeperate == true && m_ZiplinFlyingAlway == false) {
-			m_ZiplinFlyingAlway = true;
+		if (m_NotSeperate == true && m_ZiplinFlyingAway == false) {
+			m_ZiplinFlyingAway = true;
 			_ReleaseChest();
 			StartCoroutine(_ReleaseZiplinInSeconds(1f));
 		}
@@ -138,7 +138,7 @@ public class ZiplinController : MonoBehaviour
 	{
 		// Once the carrier is leaving, the end of its tween destroys it; otherwise the end of the
 		// fly-in starts the hover animation and makes it tappable.
-		if (m_ZiplinFlyingAlway == true) {
+		if (m_ZiplinFlyingAway == true) {
 			Destroy(gameObject, 7f);
 		} else {
 			m_ZiplinAnimator.enabled = true;
