@@ -83,9 +83,9 @@ public class FightController : SingletonMonoBehaviour<FightController>
 
 	public int challengeCD{get;set;}
 	private float m_LoadCTTimer;
-	private float m_MonsterDestroyDuation = 1.0f;
+	private float m_MonsterDestroyDuration = 1.0f;
 	
-	private bool m_IsReadForNewLevel;
+	private bool m_IsReadyForNewLevel;
 
     void Start (){
 		challengeCD = -1;
@@ -108,7 +108,7 @@ public class FightController : SingletonMonoBehaviour<FightController>
 	/// Clearing the ready flag stops Update from settling or spawning until _Start sets it again.
 	/// </summary>
 	void _HandlerOnReLive() {
-		m_IsReadForNewLevel = false;
+		m_IsReadyForNewLevel = false;
 		if (monster != null) { UnityEngine.Object.Destroy(monster.gameObject); monster = null;}
 		GameTools.PlayUIvfx(SingletonMonoBehaviour<ConfManager>.Instance.m_EffectPlayerPrestageGO,containerTF,4,heroPositionTF.localPosition);
 		GamePlayUI.Instance.faceScreen("重 生!",null);
@@ -123,9 +123,9 @@ public class FightController : SingletonMonoBehaviour<FightController>
 	/// Syncs the heroes on screen with the fighting list. The heroes that left are removed before
 	/// the new ones are added, so a new hero can take a slot that a leaving one frees.
 	/// </summary>
-	void _OnReArrageHero(bool isApplySpawEff) {
-		int[] avaibleTypeIDs = SingletonMonoBehaviour<PlayerData>.Instance.GetFightingHeroes();
-		List<Unitor> tobeRemovedList = m_NowHeroList.FindAll(x=>{return System.Array.IndexOf(avaibleTypeIDs,x.m_UnitInfo.m_TypeID) < 0;});
+	void _OnReArrageHero(bool isApplySpawnEff) {
+		int[] availableTypeIDs = SingletonMonoBehaviour<PlayerData>.Instance.GetFightingHeroes();
+		List<Unitor> tobeRemovedList = m_NowHeroList.FindAll(x=>{return System.Array.IndexOf(availableTypeIDs,x.m_UnitInfo.m_TypeID) < 0;});
 
 		for (int i = tobeRemovedList.Count - 1; i >= 0; i--) {
 			Unitor u = tobeRemovedList[i];
@@ -138,13 +138,13 @@ public class FightController : SingletonMonoBehaviour<FightController>
 			UnityEngine.Object.Destroy(u.gameObject);
 		}
 
-		for (int i = 0; i < avaibleTypeIDs.Length; ++i) {
-			int typeID = avaibleTypeIDs[i];
+		for (int i = 0; i < availableTypeIDs.Length; ++i) {
+			int typeID = availableTypeIDs[i];
 			int standID = -1;
 			if (m_NowHeroList.Exists(x=>{return x.m_UnitInfo.m_TypeID == typeID;})) continue;
 			Unitor aPrefab = SingletonMonoBehaviour<ConfManager>.Instance.m_HeroList.Find(x=>{return x.m_UnitInfo.m_TypeID == typeID;});
 			Unitor u = SingletonMonoBehaviour<ConfManager>.Instance.Clone<Unitor>(aPrefab.gameObject,containerTF);
-			u.m_IsApplySpawnVFX = isApplySpawEff;
+			u.m_IsApplySpawnVFX = isApplySpawnEff;
 			u.m_UnitInfo = SingletonMonoBehaviour<PlayerData>.Instance.GetUnitInfoByID(u.m_UnitInfo.m_TypeID);
 			// Type 50000 becomes mainHero at the hero anchor and takes no formation slot.
 			if (50000.Equals(u.m_UnitInfo.m_TypeID)) {
@@ -208,7 +208,7 @@ public class FightController : SingletonMonoBehaviour<FightController>
 		_NextMonster(false);
 		UIEventListener.Get(m_TapAreaGO).onClick = _OnTapHandler;
 
-        m_IsReadForNewLevel = true;
+        m_IsReadyForNewLevel = true;
 
 		m_WaveIndexLabel.text = SingletonMonoBehaviour<PlayerData>.Instance.currentWaveIndex + 1 + "/10";
 		if (!isFirst) {
@@ -345,7 +345,7 @@ public class FightController : SingletonMonoBehaviour<FightController>
     #endregion
     void Update()
 	{
-        if (!m_IsReadForNewLevel) return;
+        if (!m_IsReadyForNewLevel) return;
         // In PVP, running out of time with HP left is a loss; anything else that ends the fight is
         // a win. The return skips the PVE settlement and the chest spawn.
         if (SingletonMonoBehaviour<PlayerData>.Instance.vsMode == VSMode.PVP)
@@ -441,7 +441,7 @@ public class FightController : SingletonMonoBehaviour<FightController>
 				SingletonMonoBehaviour<PlayerData>.Instance.SaveProgress(showNextLevelEntry);
 				m_WaveIndexLabel.text = SingletonMonoBehaviour<PlayerData>.Instance.currentWaveIndex + 1 + "/10";
 				// The next spawn comes after 0.5 s instead of the initial 1.0 s.
-				m_MonsterDestroyDuation = 0.5f;
+				m_MonsterDestroyDuration = 0.5f;
 
 				if (showNextLevelEntry)
 				{
@@ -472,7 +472,7 @@ public class FightController : SingletonMonoBehaviour<FightController>
 		{
 			// After the delay, the same level spawns another monster. A changed level clears the
 			// ready flag and rebuilds through _Start.
-			if (0 >= m_MonsterDestroyDuation)
+			if (0 >= m_MonsterDestroyDuration)
 			{
                 uint tempCurLevelID = SingletonMonoBehaviour<PlayerData>.Instance.currentLevelID;
                 if (m_NowLevelInfo.m_ID.Equals(tempCurLevelID))
@@ -481,11 +481,11 @@ public class FightController : SingletonMonoBehaviour<FightController>
                 }
                 else
                 {
-                    m_IsReadForNewLevel = false;
+                    m_IsReadyForNewLevel = false;
                     StartCoroutine(_Start());
                 }
 			}
-			m_MonsterDestroyDuation -= Time.deltaTime;
+			m_MonsterDestroyDuration -= Time.deltaTime;
 		}
 
 		// Spawns a chest when the interval has passed, up to 100 per daily count. The new jitter
@@ -495,10 +495,10 @@ public class FightController : SingletonMonoBehaviour<FightController>
 			ZMDebug.Log("m_ZiplinIntervalTime: " + m_ZiplinIntervalTime + "< Time.time: " + Time.time + " - m_ZiplinShowTime:" + m_ZiplinShowTime);
 			m_ZiplinShowTime = Time.time;
 			m_ZiplinIntervalTime += UnityEngine.Random.Range (-m_ZiplinIntervalTime*0.15f,m_ZiplinIntervalTime*0.15f);
-			GameObject _winNChestObj =  UnityEngine.Object.Instantiate( ConfManager.Instance.m_ZiplinNChestGO) as GameObject;
-			_winNChestObj.transform.parent = this.transform;
-			_winNChestObj.transform.localPosition = new Vector3( -29f, 595f, 90f);
-			_winNChestObj.transform.localScale = new Vector3( 150f, 150f, 150f);
+			GameObject ziplinNChestGO =  UnityEngine.Object.Instantiate( ConfManager.Instance.m_ZiplinNChestGO) as GameObject;
+			ziplinNChestGO.transform.parent = this.transform;
+			ziplinNChestGO.transform.localPosition = new Vector3( -29f, 595f, 90f);
+			ziplinNChestGO.transform.localScale = new Vector3( 150f, 150f, 150f);
 			SingletonMonoBehaviour<PlayerData>.Instance.m_ZiplinDaylyShowTimeCount++;
 		}
 	}
