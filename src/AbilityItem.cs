@@ -86,7 +86,7 @@ public class AbilityItem : MonoBehaviour {
 				ulong cost = PlayerData.Instance.GetUnitorLevelUpCost(PlayerData.Instance.mainHeroInfo.m_TypeID,
 				                                                                         (int)PlayerData.Instance.mainHeroInfo.m_Level, true);
 				
-				ulong addDPS = PlayerData.Instance.GetUnitorAtkIncreament((int)PlayerData.Instance.mainHeroInfo.m_Level + 1, true);
+				ulong addDPS = PlayerData.Instance.GetUnitorAtkIncrement((int)PlayerData.Instance.mainHeroInfo.m_Level + 1, true);
 				
 				ulong dps = PlayerData.Instance.GetUnitorBaseDPS((int)PlayerData.Instance.mainHeroInfo.m_Level, true);
 				
@@ -178,7 +178,7 @@ public class AbilityItem : MonoBehaviour {
 					
 					dmgLabel.text    = skillInfo.m_Description;
 
-					ulong cost = PlayerData.Instance.m_SkillLogic.GetUpLeveCost(abilityID, skillInfo.m_Level + 1);
+					ulong cost = PlayerData.Instance.m_SkillLogic.GetUpLevelCost(abilityID, skillInfo.m_Level + 1);
 					upcostLabel.text = GameTools.FormatNum(cost);
 
 					lvuplabLabel.gameObject.SetActive(true);
@@ -191,7 +191,7 @@ public class AbilityItem : MonoBehaviour {
 					
 					UnlockCover.SetActive(skillInfo.m_Level <= 0);
 					
-					adddmgLabel.text = "+" + GameTools.FormatNum(PlayerData.Instance.m_SkillLogic.GetEffInCreasement(skillInfo.m_ID, skillInfo.m_Level));
+					adddmgLabel.text = "+" + GameTools.FormatNum(PlayerData.Instance.m_SkillLogic.GetEffIncrement(skillInfo.m_ID, skillInfo.m_Level));
 					
 					status = PlayerData.Instance.m_SkillLogic.CheckSkillStatus(_abilityID);
 					

@@ -37,12 +37,12 @@ public class EventsLogic  {
 		// Reloads the interval and rolls once at zero; otherwise counts down by frame time.
 		if (m_Time <= 0) {
 			m_Time = m_TriggerInterval;
-			TriggleEvents();
+			TriggerEvents();
 		}else
 			m_Time -= Time.deltaTime;
 	}
 
-	private void TriggleEvents(){
+	private void TriggerEvents(){
 		EventsTable ets = null;
 		int randPower = UnityEngine.Random.Range(0, m_AllPower);
 		for (int i = 0; i < m_EventsTableList.Count; ++i) {

@@ -545,7 +545,7 @@ public class FightController : SingletonMonoBehaviour<FightController>
 
 		m_ClickTime = Time.time;
 		//播放主角攻击动画
-		mainHero.Attak();
+		mainHero.Attack();
 		//获取原型坐标,然后把点击的矿石去掉
 		Vector3 currentPos = UICamera.currentCamera.ScreenToWorldPoint(UICamera.currentTouch.pos);
 		// z is zeroed so the touch point lines up with the coin colliders for the bounds test.

@@ -14,7 +14,7 @@ public class MainHero : Unitor
 	/// A tap's hit; the critical-rate buff gives the chance of a critical hit, which does twice the
 	/// damage raised by the critical-value buff.
 	/// </summary>
-	public void Attak()
+	public void Attack()
 	{
 		if (null != m_Animtor)
 		{

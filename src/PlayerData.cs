@@ -286,7 +286,7 @@ public class PlayerData : SingletonMonoBehaviour<PlayerData>
 		return baseAtk * (ulong)Mathf.Max(0, level);
 	}
 
-	public ulong GetUnitorAtkIncreament(int level, bool isHero)
+	public ulong GetUnitorAtkIncrement(int level, bool isHero)
 	{
 		return GetUnitorBaseDPS(level, isHero) - GetUnitorBaseDPS(level - 1, isHero);
 	}

@@ -38,7 +38,7 @@ public class SkillLogic
 		info.m_Description = table.m_Description;
 		info.m_Level = m_SkillLevels[id];
 		info.m_UnlockLevel = table.m_UnlockLevel;
-		info.m_UpCost = GetUpLeveCost(id, info.m_Level + 1);
+		info.m_UpCost = GetUpLevelCost(id, info.m_Level + 1);
 		info.effectValue0 = _Effect(table, Mathf.Max(1, info.m_Level));
 		return info;
 	}
@@ -46,12 +46,12 @@ public class SkillLogic
 	/// <summary>
 	/// The gold to reach the given level of a skill.
 	/// </summary>
-	public ulong GetUpLeveCost(int id, int level)
+	public ulong GetUpLevelCost(int id, int level)
 	{
 		return _Table(id).m_BaseCost * (ulong)Mathf.Max(1, level);
 	}
 
-	public int GetEffInCreasement(int id, int level)
+	public int GetEffIncrement(int id, int level)
 	{
 		SkillTable table = _Table(id);
 		return _Effect(table, level + 1) - _Effect(table, level);
@@ -68,7 +68,7 @@ public class SkillLogic
 		{
 			return (int)PlayerData.eUnitorLevelUpStatus.Unavailable;
 		}
-		if (PlayerData.Instance.ownCoins < GetUpLeveCost(id, level + 1))
+		if (PlayerData.Instance.ownCoins < GetUpLevelCost(id, level + 1))
 		{
 			return (int)PlayerData.eUnitorLevelUpStatus.NoMoney;
 		}
@@ -91,7 +91,7 @@ public class SkillLogic
 		ulong cost = 0;
 		for (int i = 1; i <= amount; i++)
 		{
-			cost += GetUpLeveCost(id, level + i);
+			cost += GetUpLevelCost(id, level + i);
 		}
 		if (!PlayerData.Instance.SpendResource(GlobalDefine.eResourceType.Gold, cost))
 		{
