@@ -39,7 +39,7 @@ public class EquipmentLogic
         m_Set0BuffTypeValueArray[6] = -1;
         m_Set1BuffTypeValueArray[6] = -1;
         m_Set2BuffTypeValueArray[6] = -1;
-        _JsonToEquiptItems(equipData);
+        _JsonToEquipItems(equipData);
     }
 
     public void DropEquip(bool ifGamble, int dropLevel)
@@ -124,7 +124,7 @@ public class EquipmentLogic
         buffTypes[0] = effectType;
         int buffBaseValue = SingletonMonoBehaviour<TablesManager>.Instance.GetTableByID<ItemBuffTable>((uint)effectType).m_BuffBaseValue;
         float levelModify = SingletonMonoBehaviour<TablesManager>.Instance.GetTableByID<ItemBuffTable>((uint)effectType).m_LevelModifiy * 1000;
-        float discound = 1f;
+        float discount = 1f;
         float swingFactor = Calculator.NormalDistribution(1, 0.1f);
         equipInfo.m_BaseBuffList[0].m_Value = (int)((buffBaseValue + dropLevel * levelModify) * swingFactor);
 
@@ -142,9 +142,9 @@ public class EquipmentLogic
             equipInfo.m_BaseBuffList[i].m_Description = itemBuffTempTable.m_Description;
             buffBaseValue = itemBuffTempTable.m_BuffBaseValue;
             levelModify = itemBuffTempTable.m_LevelModifiy * 1000;
-            discound = itemBuffTempTable.m_Discount / 100f;
+            discount = itemBuffTempTable.m_Discount / 100f;
             swingFactor = Calculator.NormalDistribution(1, 0.1f);
-            equipInfo.m_BaseBuffList[i].m_Value = (int)((buffBaseValue + dropLevel * levelModify) * discound * swingFactor);
+            equipInfo.m_BaseBuffList[i].m_Value = (int)((buffBaseValue + dropLevel * levelModify) * discount * swingFactor);
         }
 
         for (int i = 0; i < 5; i++)
@@ -234,7 +234,7 @@ public class EquipmentLogic
 
 
     //delete in pool by equip id
-    public bool DelEquiptItem(int equipID)
+    public bool DelEquipItem(int equipID)
     {
         //currently equip id is the config ID
         EquipInfo equipInfo = m_EquipmentList.Find(delegate(EquipInfo x) { return x.m_ID == equipID; });
@@ -365,10 +365,10 @@ public class EquipmentLogic
                 ItemBuffTable itemBuffTable = SingletonMonoBehaviour<TablesManager>.Instance.GetTableByID<ItemBuffTable>((uint)buffType);
                 float buffBaseValue = itemBuffTable.m_BuffBaseValue;
                 float levelModify = itemBuffTable.m_LevelModifiy * 1000;
-                float discound = 1;
+                float discount = 1;
                 if (0 != buffID)
-                    discound = itemBuffTable.m_Discount / 100f;
-                float value = (int)((buffBaseValue + equipInfo.m_DropLevel * levelModify) * discound);
+                    discount = itemBuffTable.m_Discount / 100f;
+                float value = (int)((buffBaseValue + equipInfo.m_DropLevel * levelModify) * discount);
                 if (buffID <= equipInfo.m_Quality)
                 {
                     valueString = System.Math.Round((value * 0.8f / 10), 1) + "%";
@@ -397,7 +397,7 @@ public class EquipmentLogic
         return buffDescription;
     }
 
-    public int UpgradeAlgorithem(int buffType, int buffValue, int itemLevel)
+    public int UpgradeAlgorithm(int buffType, int buffValue, int itemLevel)
     {
         int number = 0;
         number = (int)(buffValue * SingletonMonoBehaviour<TablesManager>.Instance.GetTableByID<EquipmentUpgradeTemplateTable>((uint)itemLevel).m_BuffAdd);
@@ -594,7 +594,7 @@ public class EquipmentLogic
         SingletonMonoBehaviour<ServerManager>.Instance.Post("/equip/sale_equipment/", _ResponseValidateEquip, request);
     }
 
-    private void _JsonToEquiptItems(JsonData equipData)
+    private void _JsonToEquipItems(JsonData equipData)
     {
         if (null == equipData)
             return;
@@ -784,14 +784,14 @@ public class EquipmentLogic
 
     public ulong UpgradeCostCalculate(EquipInfo equipInfo)
     {
-        int evel = equipInfo.m_Level + (equipInfo.m_Quality - 1) * 10;
+        int level = equipInfo.m_Level + (equipInfo.m_Quality - 1) * 10;
         float upgradeAddCost = 1;
         float upgradeBaseCost = 1;
-        if (0 < evel && 40 > evel)
+        if (0 < level && 40 > level)
         {
-            evel += 1;
+            level += 1;
             upgradeAddCost = SingletonMonoBehaviour<TablesManager>.Instance.GetTableByID<LevelTable>((uint)equipInfo.m_DropLevel).m_EqmUpgradeAddCost;
-            upgradeBaseCost = SingletonMonoBehaviour<TablesManager>.Instance.GetTableByID<EquipmentUpgradeTemplateTable>((uint)evel).m_CostBase;
+            upgradeBaseCost = SingletonMonoBehaviour<TablesManager>.Instance.GetTableByID<EquipmentUpgradeTemplateTable>((uint)level).m_CostBase;
         }
         return (ulong)(upgradeBaseCost * upgradeAddCost);
     }
