@@ -160,7 +160,7 @@ public class EquipmentLogic
             {
                 equipInfo.m_BaseBuffList[i].m_Data = (int)equipInfo.m_BaseBuffList[i].m_BuffType % 30;
 
-                equipInfo.m_BaseBuffList[i].m_BuffType = (GlobalDefine.eBuffType)GlobalDefine.eBuffType.SkillDurationRate;
+                equipInfo.m_BaseBuffList[i].m_BuffType = GlobalDefine.eBuffType.SkillDurationRate;
             }
             equipInfo.m_UpgradedBuffList[i] = upgradedBuff;
         }
@@ -270,7 +270,7 @@ public class EquipmentLogic
                 ItemRemoveBuff(itemInTargetSlot);
                 m_EquipmentList.Remove(itemInTargetSlot);
                 m_EquipmentList.Add(toBeSwitchedItem);
-                m_BagEquipmentList[selectedSlotNum - 6] = itemInTargetSlot;
+                m_BagEquipmentList[selectedSlotNum - MAX_SLOT] = itemInTargetSlot;
                 //For Server to switch
                 m_ServerSwitchingItem = toBeSwitchedItem;
                 m_ToWhichSlot = itemInTargetSlot.m_BodyID;
@@ -285,7 +285,7 @@ public class EquipmentLogic
                 ResetSetBuffs(false);
                 m_EquipmentList.Add(toBeSwitchedItem);
                 ItemAddBuff(toBeSwitchedItem);
-                m_BagEquipmentList[selectedSlotNum - 6] = null;
+                m_BagEquipmentList[selectedSlotNum - MAX_SLOT] = null;
                 RequestServerSwitchItem(toBeSwitchedItem, toBeSwitchedItem.m_BodyID);
 
                 ResetSetBuffs(true);
@@ -334,9 +334,7 @@ public class EquipmentLogic
     {
         string buffDescription = null;
         string valueString = null;
-        float buffValue = 0;
-
-        buffValue = equipInfo.m_BaseBuffList[buffID].m_Value;
+        float buffValue = equipInfo.m_BaseBuffList[buffID].m_Value;
 
         if (onlyShowBaseBuff && !showBaseNAddon)
         {
@@ -399,10 +397,7 @@ public class EquipmentLogic
 
     public int UpgradeAlgorithm(int buffType, int buffValue, int itemLevel)
     {
-        int number = 0;
-        number = (int)(buffValue * SingletonMonoBehaviour<TablesManager>.Instance.GetTableByID<EquipmentUpgradeTemplateTable>((uint)itemLevel).m_BuffAdd);
-
-        return number;
+        return (int)(buffValue * SingletonMonoBehaviour<TablesManager>.Instance.GetTableByID<EquipmentUpgradeTemplateTable>((uint)itemLevel).m_BuffAdd);
     }
     
     public Color GetNameColor(int quality)
@@ -510,9 +505,8 @@ public class EquipmentLogic
 
     public void RequestServerSwitchItem(EquipInfo equipInfo, int toWhichSlot)
     {
-        int serverID = equipInfo.m_ServerID;
         JsonData request = new JsonData();
-        request["id"] = serverID;
+        request["id"] = equipInfo.m_ServerID;
         request["pos"] = toWhichSlot;
         ZMDebug.Log(request.ToJson());
         SingletonMonoBehaviour<ServerManager>.Instance.Post("/equip/equip_equipment/", _ResponseValidateEquip, request);
@@ -576,9 +570,8 @@ public class EquipmentLogic
 
     public void RequestServerTakeoffItem(EquipInfo equipInfo)
     {
-        int serverID = equipInfo.m_ServerID;
         JsonData request = new JsonData();
-        request["id"] = serverID;
+        request["id"] = equipInfo.m_ServerID;
         request["from_pos"] = equipInfo.m_BodyID;
         ZMDebug.Log(request.ToJson());
         SingletonMonoBehaviour<ServerManager>.Instance.Post("/equip/takeoff_equipment/",_ResponseValidateEquip ,request);
@@ -605,7 +598,7 @@ public class EquipmentLogic
             m_ItemServerIDArray[serverID] = -1;
         }
         //be equipped
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < MAX_SLOT; i++)
         {
             string index = i.ToString();
 
@@ -674,7 +667,7 @@ public class EquipmentLogic
         }
         for (int i = 0; i < SingletonMonoBehaviour<PlayerData>.Instance.m_BackPackCapacity; ++i)
         {
-            string index = (i + 6).ToString();
+            string index = (i + MAX_SLOT).ToString();
             if (equipData.Keys.Contains(index))
             {
                 m_BagEquipmentList[i] = null;
@@ -1046,8 +1039,8 @@ public class EquipmentLogic
         }
         for (int i = 0; i < 6; i++)
         {
-            setsInfo.m_SetUpgradedBuffList[i].m_BuffType = (GlobalDefine.eBuffType)setTable.m_EffInfoArray[(uint)i].m_Type;
-            setsInfo.m_SetUpgradedBuffList[i].m_Value = (int)(setTable.m_EffInfoArray[(uint)i].m_Value * discountRate);
+            setsInfo.m_SetUpgradedBuffList[i].m_BuffType = (GlobalDefine.eBuffType)setTable.m_EffInfoArray[i].m_Type;
+            setsInfo.m_SetUpgradedBuffList[i].m_Value = (int)(setTable.m_EffInfoArray[i].m_Value * discountRate);
         }
     }
     public void ResetSetBuffs(bool ifAddBuff)
@@ -1126,7 +1119,7 @@ public class EquipmentLogic
         }
         if (emptySlotNum != -1)
         {
-            emptySlotNum += 6;
+            emptySlotNum += MAX_SLOT;
         }
 
         return emptySlotNum;
