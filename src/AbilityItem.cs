@@ -84,11 +84,11 @@ public class AbilityItem : MonoBehaviour {
 			if(_abilityID == 0)
 			{
 				ulong cost = PlayerData.Instance.GetUnitorLevelUpCost(PlayerData.Instance.mainHeroInfo.m_TypeID,
-				                                                                         (int)PlayerData.Instance.mainHeroInfo.m_Level, true);
+				                                                                         PlayerData.Instance.mainHeroInfo.m_Level, true);
 				
-				ulong addDPS = PlayerData.Instance.GetUnitorAtkIncrement((int)PlayerData.Instance.mainHeroInfo.m_Level + 1, true);
+				ulong addDPS = PlayerData.Instance.GetUnitorAtkIncrement(PlayerData.Instance.mainHeroInfo.m_Level + 1, true);
 				
-				ulong dps = PlayerData.Instance.GetUnitorBaseDPS((int)PlayerData.Instance.mainHeroInfo.m_Level, true);
+				ulong dps = PlayerData.Instance.GetUnitorBaseDPS(PlayerData.Instance.mainHeroInfo.m_Level, true);
 				
 				NameLabel.text   = PlayerData.Instance.m_PlayerName;
 				upcostLabel.text = GameTools.FormatNum(cost);
@@ -97,11 +97,11 @@ public class AbilityItem : MonoBehaviour {
 				
 				// The hero level is clamped to 1..999 before display, and 999 shows the max-level
 				// texts.
-				PlayerData.Instance.mainHeroInfo.m_Level = (int)Mathf.Clamp((int)PlayerData.Instance.mainHeroInfo.m_Level, 1, 999);
+				PlayerData.Instance.mainHeroInfo.m_Level = Mathf.Clamp(PlayerData.Instance.mainHeroInfo.m_Level, 1, PlayerData.MAX_HERO_LEVEL);
 				
 				LvLabel.text     =  "Lv.[00FF30]" + PlayerData.Instance.mainHeroInfo.m_Level + "[-]";
 				
-				if((int)PlayerData.Instance.mainHeroInfo.m_Level >= 999)
+				if(PlayerData.Instance.mainHeroInfo.m_Level >= PlayerData.MAX_HERO_LEVEL)
 				{
 					lvuplabLabel.text = "满 级";
 					upcostLabel.text = "∞";
@@ -111,7 +111,7 @@ public class AbilityItem : MonoBehaviour {
 					lvuplabLabel.text = "升 级";
 				}
 				
-				status = PlayerData.Instance.CheckUnitorStatus(50000);
+				status = PlayerData.Instance.CheckUnitorStatus(PlayerData.HERO_TYPE_ID);
 				
 				button.gameObject.SetActive(status == (int)PlayerData.eUnitorLevelUpStatus.CanLevelUp
 				                            || status == (int)PlayerData.eUnitorLevelUpStatus.CanUnlock);
@@ -155,7 +155,7 @@ public class AbilityItem : MonoBehaviour {
 				skillInfo = PlayerData.Instance.m_SkillLogic.GetSkillInfoByID(_abilityID);
 
 				// Skills stop at level 10; this branch shows the max-level state with no cost.
-				if(skillInfo.m_Level >= 10)
+				if(skillInfo.m_Level >= SkillLogic.MAX_SKILL_LEVEL)
 				{
 					LvLabel.text     = "Lv.[00FF30]" + Mathf.Max(0, skillInfo.m_Level) + "[-]";
 					
@@ -264,7 +264,7 @@ public class AbilityItem : MonoBehaviour {
 					if(clickTimes > 3)
 					{
 						int stype = PlayerData.Instance.mainHeroInfo.m_TypeID;
-						int lv = (int)PlayerData.Instance.mainHeroInfo.m_Level;
+						int lv = PlayerData.Instance.mainHeroInfo.m_Level;
 						
 						if(!levelUpBtn10.gameObject.activeSelf)
 							levelUpBtn10.gameObject.SetActive(true);
@@ -273,7 +273,7 @@ public class AbilityItem : MonoBehaviour {
 
 						// At level 990 or more, ten more levels would go past the 999 cap, so the
 						// cost shows as infinite.
-						if((int)PlayerData.Instance.mainHeroInfo.m_Level >= 990)
+						if(PlayerData.Instance.mainHeroInfo.m_Level >= 990)
 						{
 							levelUpBtn10.costlabel.text = "∞";
 						}

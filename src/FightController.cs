@@ -147,7 +147,7 @@ public class FightController : SingletonMonoBehaviour<FightController>
 			u.m_IsApplySpawnVFX = isApplySpawnEff;
 			u.m_UnitInfo = SingletonMonoBehaviour<PlayerData>.Instance.GetUnitInfoByID(u.m_UnitInfo.m_TypeID);
 			// Type 50000 becomes mainHero at the hero anchor and takes no formation slot.
-			if (50000.Equals(u.m_UnitInfo.m_TypeID)) {
+			if (PlayerData.HERO_TYPE_ID.Equals(u.m_UnitInfo.m_TypeID)) {
 				mainHero = u as MainHero;
 				u.transform.localPosition = heroPositionTF.localPosition;
 			}else {
@@ -219,7 +219,7 @@ public class FightController : SingletonMonoBehaviour<FightController>
             m_BGParentTF = m_MapBGTF.parent;    //保存父对象
             UnityEngine.Object.Destroy(m_MapBGTF.gameObject);
         }
-        m_MapBGTF = SingletonMonoBehaviour<ConfManager>.Instance.Clone<Transform>("Prefabs/bgs/" + m_NowLevelInfo.m_BGName,m_BGParentTF);
+        m_MapBGTF = SingletonMonoBehaviour<ConfManager>.Instance.Clone<Transform>(LEVEL_MAPS + m_NowLevelInfo.m_BGName,m_BGParentTF);
         if (null != m_MapBGTF)
             m_MapBGTF.localPosition = Vector3.zero;
 	}
@@ -405,8 +405,7 @@ public class FightController : SingletonMonoBehaviour<FightController>
                 }
                 else
                 {
-                    bool isBoss = monster.m_IsBoss;
-                    if (isBoss)
+                    if (isBossFlag)
                     {
                         Calculator.DoStatistics(false, GlobalDefine.Statistics.TotalBossKills, 1);
                     }
@@ -427,7 +426,7 @@ public class FightController : SingletonMonoBehaviour<FightController>
                     // The field is cleared before Destroy, so no other code reaches a unit that is
                     // being destroyed.
                     MonsterUnitor tempMonster = monster; monster = null;
-                    tempMonster.Destroy(isBoss);
+                    tempMonster.Destroy(isBossFlag);
                     requestData = ServerManager.Hash("cash", (long)nextMoney, "level", (long)levelId, "wave", waveIndex);
                     SingletonMonoBehaviour<ServerManager>.Instance.Post("/pve/win/", _OnResponseValidateMonsterDrops, requestData, true);
 

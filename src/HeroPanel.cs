@@ -47,7 +47,7 @@ public class HeroPanel : MonoBehaviour {
 
 	void Refresh()
 	{
-		int status =  PlayerData.Instance.CheckUnitorStatus(50000);
+		int status =  PlayerData.Instance.CheckUnitorStatus(PlayerData.HERO_TYPE_ID);
 		
 		bool canUpHero = (status == (int)PlayerData.eUnitorLevelUpStatus.CanLevelUp
 		                  || status == (int)PlayerData.eUnitorLevelUpStatus.CanUnlock);

@@ -285,7 +285,7 @@ public class Unitor : MonoBehaviour
 		GameTools.PlayVfx(m_AttackVFXGO,transform.position);
 
 		//子弹意气生成
-		Missle ms = SingletonMonoBehaviour<ConfManager>.Instance.Clone<Missle>("Prefabs/missles/"+m_UnitInfo.m_BulletID,FightController.Instance.containerTF);
+		Missle ms = SingletonMonoBehaviour<ConfManager>.Instance.Clone<Missle>(GlobalDefine.MISSLE_PATH+m_UnitInfo.m_BulletID,FightController.Instance.containerTF);
         ms.transform.localPosition = firePosition;
 		//目标
 		ms.m_TargetPos = FightController.Instance.monster.transform.localPosition + Vector3.up * UnityEngine.Random.Range(1.2f,2.1f);
