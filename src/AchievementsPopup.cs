@@ -74,9 +74,9 @@ public class AchievementPlate:MonoBehaviour
 			readyToCollectLevel = reachedLv + 1;
 		}
 		
-		LitJson.JsonData loginPara = ServerManager.Hash("achievement_tag", System.Enum.GetName(typeof(GlobalDefine.Statistics), (GlobalDefine.Statistics) Type), "level", readyToCollectLevel);
+		LitJson.JsonData rewardPara = ServerManager.Hash("achievement_tag", System.Enum.GetName(typeof(GlobalDefine.Statistics), (GlobalDefine.Statistics) Type), "level", readyToCollectLevel);
 		
-		SingletonMonoBehaviour<ServerManager>.Instance.Post("/achievement/reward/", validateEvent, loginPara, true);
+		SingletonMonoBehaviour<ServerManager>.Instance.Post("/achievement/reward/", validateEvent, rewardPara, true);
 	}
 	private void validateEvent(LitJson.JsonData backData)
 	{

@@ -19,7 +19,7 @@ public class MailContent : MonoBehaviour
 	void Start () 
 	{
 		UIEventListener.Get(mDeleteButtonGO).onClick = OnDeleteBtn;
-		UIEventListener.Get(mReplyButtonGO).onClick = OnReplayBtn;
+		UIEventListener.Get(mReplyButtonGO).onClick = OnReplyBtn;
 		UIEventListener.Get(mAcceptButtonGO).onClick = OnAcceptBtn;
 	}
 	
@@ -101,7 +101,7 @@ public class MailContent : MonoBehaviour
 	{
 	}
 	
-	public void OnReplayBtn(GameObject go)
+	public void OnReplyBtn(GameObject go)
 	{
 		NGUITools.Destroy(gameObject);
 	}
@@ -109,9 +109,9 @@ public class MailContent : MonoBehaviour
 	public void OnAcceptBtn(GameObject go)
 	{
 		// Sends the mail id to the server, and the reward is only applied in the response handler.
-		LitJson.JsonData loginPara = new LitJson.JsonData();
-		loginPara["mail_id"] = mID;
-		SingletonMonoBehaviour<ServerManager>.Instance.Post("/mail/accept/", OnAcceptResponse, loginPara, true);
+		LitJson.JsonData acceptPara = new LitJson.JsonData();
+		acceptPara["mail_id"] = mID;
+		SingletonMonoBehaviour<ServerManager>.Instance.Post("/mail/accept/", OnAcceptResponse, acceptPara, true);
 	}
 	
 	public void OnAcceptResponse(LitJson.JsonData data)

@@ -47,13 +47,13 @@ public class MailPopup : MonoBehaviour
 			
 			foreach (KeyValuePair<int, MailInfo> keyValue in GamePlayUI.Instance.mMailManager.mMailList)
 			{
-				GameObject rewardRoot = NGUITools.AddChild(mMailListRoot.gameObject, Resources.Load(mMailItemPrefabName) as GameObject);
-				MailItem item = rewardRoot.GetComponent<MailItem>();
+				GameObject itemGO = NGUITools.AddChild(mMailListRoot.gameObject, Resources.Load(mMailItemPrefabName) as GameObject);
+				MailItem item = itemGO.GetComponent<MailItem>();
 				if (null != item)
 				{
 					item.mID = keyValue.Key;
 					item.mTitleLabel.text = keyValue.Value.mTitle;
-					UIEventListener.Get(rewardRoot).onClick = onOpenMail;
+					UIEventListener.Get(itemGO).onClick = onOpenMail;
 					++LineNumber;
 				}
 			}
