@@ -38,20 +38,20 @@ public struct GameMathf
         return (int)(val * 1000);
     }
 
-    public static bool RandomOn( float rate, int radomID = -1 )
+    public static bool RandomOn( float rate, int randomID = -1 )
     {
         bool rb = false;
         float f = UnityEngine.Random.Range(0f, 1f);
         if (f < rate)
         {
-            if (radomID != -1 && m_LastRandomDict.ContainsKey(radomID) && m_LastRandomDict[radomID])
+            if (randomID != -1 && m_LastRandomDict.ContainsKey(randomID) && m_LastRandomDict[randomID])
             {
                 rb = false;
             }else{
                 rb = true;
             }
         }
-        m_LastRandomDict[radomID] = rb;
+        m_LastRandomDict[randomID] = rb;
         return rb;
     }
 
@@ -71,8 +71,7 @@ public struct GameMathf
         }
         else if(typeof(T) == typeof(bool))
         {
-            object gen = false;
-            tempT = (T)gen;
+            tempT = (T)(object)false;
         }
         else
         {

@@ -68,7 +68,7 @@ public class GameTools
     }
     public static ulong SubNum(ulong v0, ulong v1)
     {
-        return (v0 > v1) ? v0 - v1 : (ulong)0;
+        return (v0 > v1) ? v0 - v1 : 0;
     }
 
 

@@ -32,7 +32,7 @@ public class HPBar : MonoBehaviour {
 				challengeCDTimeLabel.text = GameTools.FormatSecTime(challengeCD);
 				// The value is still written while the progress bar is hidden, so it stays current
 				// if the bar is shown again.
-				cdTimeProgress.value = (float)challengeCD / ((float)monster.m_MonsterInfo.m_ChallengeCD * 10.0f);
+				cdTimeProgress.value = challengeCD / (monster.m_MonsterInfo.m_ChallengeCD * 10.0f);
 			}
 			else
 			{

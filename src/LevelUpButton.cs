@@ -5,7 +5,7 @@ public class LevelUpButton : MonoBehaviour {
 	public UILabel costlabel;
 	public ulong lvupcost;
 	public ulong gold;
-	private bool _loadingStaus = false;
+	private bool _loadingStatus = false;
 	private bool _isEnabled = true;
 	
 	private Color buttonRedCor = new Color(0.79111111f, 0.053333335f, 0.053333335f);
@@ -18,7 +18,7 @@ public class LevelUpButton : MonoBehaviour {
 	public bool isEnabled {
 		get { return _isEnabled;}
 		set {
-			loadingStaus = false;
+			loadingStatus = false;
 			_isEnabled = value;
 			collider.enabled = value;
 			activeTrans.SetActive(_isEnabled);
@@ -26,15 +26,15 @@ public class LevelUpButton : MonoBehaviour {
 		}
 	}	
 	
-	public bool loadingStaus {
-		get { return _loadingStaus;}
+	public bool loadingStatus {
+		get { return _loadingStatus;}
 		set {
 			// Repeating the same value does nothing, so the collider and colour are left as they
 			// are.
-			if (_loadingStaus == value) { return;}
-			_loadingStaus = value;
+			if (_loadingStatus == value) { return;}
+			_loadingStatus = value;
 			// While loading, the button stays visible but grey and cannot be clicked.
-			if (_loadingStaus) {
+			if (_loadingStatus) {
 				collider.enabled = false;
 				activeTrans.SetActive(true);
 				activeTrans.GetComponent<UISprite>().color = buttonGrayCor;

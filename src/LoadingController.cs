@@ -20,7 +20,7 @@ public class LoadingController : MonoBehaviour
 	IEnumerator ShowLoadingRing(float waitTimer)
 	{
 		yield return new WaitForSeconds(waitTimer);
-		if (null != mLoadRoot && null != mLoadRoot)
+		if (null != mLoadRoot)
 		{
 			mLoadRoot.gameObject.SetActive(true);
 		}
