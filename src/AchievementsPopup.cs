@@ -159,20 +159,20 @@ public class AchievementsPopup : MonoBehaviour {
 
 	private void onCloseHandler(GameObject btn)
 	{
-		bool newAchivementSign = false;
+		bool newAchievementSign = false;
 		for(int i = 0; i < APScripts.Length; i++)
 		{
 			// The loop stops at the first achievement that reports a new sign, and that result
 			// sets both badge flags.
-			newAchivementSign = GamePlayUI.Instance.SetNewAchievementSign(i);
-			if (newAchivementSign)
+			newAchievementSign = GamePlayUI.Instance.SetNewAchievementSign(i);
+			if (newAchievementSign)
 			{
 				break;
 			}
 		}
-		SingletonMonoBehaviour<ConfManager>.Instance.m_TopLeftMenuGO.GetComponent<MenuController>().NewAchieveSign.SetActive(newAchivementSign);
+		SingletonMonoBehaviour<ConfManager>.Instance.m_TopLeftMenuGO.GetComponent<MenuController>().NewAchieveSign.SetActive(newAchievementSign);
 		
-		SingletonMonoBehaviour<ConfManager>.Instance.m_TopLeftMenuGO.GetComponent<MenuController>().NewStuffSign.SetActive(newAchivementSign);
+		SingletonMonoBehaviour<ConfManager>.Instance.m_TopLeftMenuGO.GetComponent<MenuController>().NewStuffSign.SetActive(newAchievementSign);
 		
 		SingletonMonoBehaviour<ConfManager>.Instance.m_TopLeftMenuGO.GetComponent<MenuController>().CheckNewStuff();
 		Destroy(gameObject);
