@@ -62,7 +62,7 @@ static class Program
 		int[] skills = { 1, 2, 3, 4, 5, 6, 7 };
 		Write(new Dictionary<uint, HeroTable>
 		{
-			{ 50000, new HeroTable { m_ID = 50000, m_Name = "Hero", m_BaseCost = 5, m_BaseAtk = 2, m_SpirtValue = 1, m_SkillArray = skills } },
+			{ PlayerData.HERO_TYPE_ID, new HeroTable { m_ID = PlayerData.HERO_TYPE_ID, m_Name = "Hero", m_BaseCost = 5, m_BaseAtk = 2, m_SpirtValue = 1, m_SkillArray = skills } },
 			{ 50001, new HeroTable { m_ID = 50001, m_Name = "Swordsman", m_BaseCost = 50, m_BaseAtk = 1, m_AtkInterval = 2, m_SpirtValue = 1, m_SkillArray = new int[0] } },
 			{ 50002, new HeroTable { m_ID = 50002, m_Name = "Archer", m_BaseCost = 100, m_BaseAtk = 2, m_AtkInterval = 3, m_BulletID = 1, m_FireTime = 0.3f, m_SpirtValue = 1, m_SkillArray = new int[0] } },
 		});
